@@ -565,6 +565,11 @@ namespace Cyotek.Spriter.Client
       e.ExceptionHandled = true;
     }
 
+    private void OnProjectException(Object sender, System.Threading.ThreadExceptionEventArgs e)
+    {
+      ExceptionManager.ProcessUserException(e.Exception, Resources.SaveErrorTitle, e.Exception.Message);
+    }
+
     private void OnFileSystemUpdated(Object sender, EventArgs e)
     {
       this.ResetStatus();
@@ -593,15 +598,15 @@ namespace Cyotek.Spriter.Client
 
     /// <summary>
     /// Shows the details of the most recently selected image. When an image leaves the selection
-    /// the last remaining one is shown; an empty selection clears the label. The label that is
-    /// cleared uses a different key from the one UpdateSourceImageStatus writes to.
+    /// the last remaining one is shown; an empty selection clears the label that
+    /// UpdateSourceImageStatus writes to.
     /// </summary>
     private void OnSelectedImagesChanged(Object sender, ObservableCollectionChangedEventArgs<SpriteImage> e)
     {
       ChangeType change;
       CommandToolStripStatusLabel imageStatus;
 
-      imageStatus = (CommandToolStripStatusLabel)((IApplication)this).StatusBar.Buttons[CommandConstants.TextureSelectedImageStatus];
+      imageStatus = (CommandToolStripStatusLabel)((IApplication)this).StatusBar.Buttons[CommandConstants.FileSelectedImageStatus];
       change = e.ChangeType;
 
       switch (change)

@@ -6,6 +6,8 @@ using Cyotek.Spriter.Ui.Commands;
 
 namespace Cyotek.Spriter.Client
 {
+    using Resources = Cyotek.Spriter.Client.Properties.Resources;
+
     /// <summary>
     /// Builds the main window's toolbars and status bar from commands registered with the current
     /// service manager.

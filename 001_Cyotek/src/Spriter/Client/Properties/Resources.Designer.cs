@@ -102,5 +102,179 @@ namespace Cyotek.Spriter.Client.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        internal static string ApplicationPathToken {
+            get {
+                return Manager.GetString("ApplicationPathToken", resourceCulture);
+            }
+        }
+        
+        internal static string FileSystemUpdatingStatus {
+            get {
+                return Manager.GetString("FileSystemUpdatingStatus", resourceCulture);
+            }
+        }
+        
+        internal static string IrfanViewCommandArguments {
+            get {
+                return Manager.GetString("IrfanViewCommandArguments", resourceCulture);
+            }
+        }
+        
+        internal static string LayoutStatus {
+            get {
+                return Manager.GetString("LayoutStatus", resourceCulture);
+            }
+        }
+        
+        internal static string LoadingStatus {
+            get {
+                return Manager.GetString("LoadingStatus", resourceCulture);
+            }
+        }
+        
+        internal static string NcViewerCommand {
+            get {
+                return Manager.GetString("NcViewerCommand", resourceCulture);
+            }
+        }
+        
+        internal static string NcViewerCommandArguments {
+            get {
+                return Manager.GetString("NcViewerCommandArguments", resourceCulture);
+            }
+        }
+        
+        internal static string OldSpriterCommand {
+            get {
+                return Manager.GetString("OldSpriterCommand", resourceCulture);
+            }
+        }
+        
+        internal static string OldSpriterCommandArguments {
+            get {
+                return Manager.GetString("OldSpriterCommandArguments", resourceCulture);
+            }
+        }
+        
+        internal static string OldSpriterCommandInitialDirectory {
+            get {
+                return Manager.GetString("OldSpriterCommandInitialDirectory", resourceCulture);
+            }
+        }
+        
+        internal static string OpenInIrfanViewCommandTitle {
+            get {
+                return Manager.GetString("OpenInIrfanViewCommandTitle", resourceCulture);
+            }
+        }
+        
+        internal static string OpenInOldSpriterCommandTitle {
+            get {
+                return Manager.GetString("OpenInOldSpriterCommandTitle", resourceCulture);
+            }
+        }
+        
+        internal static string OpenInPaintDotNet {
+            get {
+                return Manager.GetString("OpenInPaintDotNet", resourceCulture);
+            }
+        }
+        
+        internal static string OpenInParticipateImageViewer {
+            get {
+                return Manager.GetString("OpenInParticipateImageViewer", resourceCulture);
+            }
+        }
+        
+        internal static string PdnCommand {
+            get {
+                return Manager.GetString("PdnCommand", resourceCulture);
+            }
+        }
+        
+        internal static string PdnCommandArguments {
+            get {
+                return Manager.GetString("PdnCommandArguments", resourceCulture);
+            }
+        }
+        
+        internal static string PdnCommandInitialDirectory {
+            get {
+                return Manager.GetString("PdnCommandInitialDirectory", resourceCulture);
+            }
+        }
+        
+        internal static string PreparingStatus {
+            get {
+                return Manager.GetString("PreparingStatus", resourceCulture);
+            }
+        }
+        
+        internal static string ProjectCssToken {
+            get {
+                return Manager.GetString("ProjectCssToken", resourceCulture);
+            }
+        }
+        
+        internal static string ProjectHtmlToken {
+            get {
+                return Manager.GetString("ProjectHtmlToken", resourceCulture);
+            }
+        }
+        
+        internal static string ProjectImageToken {
+            get {
+                return Manager.GetString("ProjectImageToken", resourceCulture);
+            }
+        }
+        
+        internal static string SaveErrorTitle {
+            get {
+                return Manager.GetString("SaveErrorTitle", resourceCulture);
+            }
+        }
+        
+        internal static string SaveIncompleteMessage {
+            get {
+                return Manager.GetString("SaveIncompleteMessage", resourceCulture);
+            }
+        }
+        
+        internal static string SaveStatus {
+            get {
+                return Manager.GetString("SaveStatus", resourceCulture);
+            }
+        }
+        
+        internal static string SelectedSourceImageStatus {
+            get {
+                return Manager.GetString("SelectedSourceImageStatus", resourceCulture);
+            }
+        }
+        
+        internal static string SourceImagesStatus {
+            get {
+                return Manager.GetString("SourceImagesStatus", resourceCulture);
+            }
+        }
+        
+        internal static string StampLfitDelimiter {
+            get {
+                return Manager.GetString("StampLfitDelimiter", resourceCulture);
+            }
+        }
+        
+        internal static string StampRightDelimiter {
+            get {
+                return Manager.GetString("StampRightDelimiter", resourceCulture);
+            }
+        }
+        
+        internal static string UntitledDocument {
+            get {
+                return Manager.GetString("UntitledDocument", resourceCulture);
+            }
+        }
     }
 }
