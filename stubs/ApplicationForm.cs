@@ -14,8 +14,6 @@ namespace Cyotek.ApplicationServices.Windows.Forms
 {
   public class ApplicationForm : Form, IApplication, IToolbarCollection
   {
-    #region Fields
-
     private readonly Dictionary<string, Action<string>> _dropHandlers = new Dictionary<string, Action<string>>();
 
     private readonly MenuStrip _menuStrip = new MenuStrip();
@@ -28,10 +26,6 @@ namespace Cyotek.ApplicationServices.Windows.Forms
 
     private bool _isDirty;
 
-    #endregion
-
-    #region Constructors
-
     public ApplicationForm()
     {
       this.StatusStrip.Items.Add(_statusLabel);
@@ -43,15 +37,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms
       this.AllowDrop = true;
     }
 
-    #endregion
-
-    #region Events
-
     public event EventHandler DocumentChanged;
-
-    #endregion
-
-    #region Properties
 
     public IApplication Application => this;
 
@@ -110,13 +96,6 @@ namespace Cyotek.ApplicationServices.Windows.Forms
       set { _statusLabel.Text = value; }
     }
 
-    #endregion
-
-    #region Methods
-
-    /// <summary>
-    /// Shows the view in the host of its viewer type and makes it the active view.
-    /// </summary>
     public void ActivateView(ViewBase view)
     {
       if (!(view.Parent is TabPage page))
@@ -179,10 +158,8 @@ namespace Cyotek.ApplicationServices.Windows.Forms
       splitter.SplitterMoved += (sender, e) => SettingsKey.DefaultSettings.SaveSetting(splitter.Name, splitter.SplitterDistance);
     }
 
-    /// <summary>
-    /// Asks whether to save a dirty document; returns false when the user cancels or the save
-    /// does not happen.
-    /// </summary>
+    // Asks whether to save a dirty document; returns false when the user cancels or the save does
+    // not happen.
     protected bool ConfirmCloseFile()
     {
       bool result = true;
@@ -243,10 +220,8 @@ namespace Cyotek.ApplicationServices.Windows.Forms
       base.OnFormClosing(e);
     }
 
-    /// <summary>
-    /// Runs once the services are initialized: loads the external tools, then opens the file
-    /// named on the command line, or a new document.
-    /// </summary>
+    // Runs once the services are initialized: loads the external tools, then opens the file named
+    // on the command line, or a new document.
     protected virtual void OnFormInitialized(EventArgs e)
     {
       ExternalToolsCollection tools = ExternalToolsCollection.Load();
@@ -289,25 +264,14 @@ namespace Cyotek.ApplicationServices.Windows.Forms
     private static IEnumerable<TabbedViewHost> FindHosts(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => c is TabbedViewHost host ? new[] { host } : FindHosts(c));
 
     private void UpdateCaption() => this.Text = _documentText + (_isDirty ? "*" : string.Empty) + " - " + ServicesApplication.Title;
-
-    #endregion
   }
 
   public static class ServicesApplication
   {
-    #region Properties
-
     public static string StartupDirectory => AppDomain.CurrentDomain.BaseDirectory;
 
     public static string Title { get; private set; }
 
-    #endregion
-
-    #region Methods
-
-    /// <summary>
-    /// Registers the services shared by the windowed and the console programs.
-    /// </summary>
     public static void Initialize(StartupMode mode, ApplicationSettings settings)
     {
       ServiceManager.Current = new ServiceManager { Settings = settings };
@@ -316,10 +280,6 @@ namespace Cyotek.ApplicationServices.Windows.Forms
       ServiceManager.Current.AddService(new MostRecentlyUsed());
     }
 
-    /// <summary>
-    /// Creates the main form, hands it to the services, runs the caller's initialization, then
-    /// runs the form.
-    /// </summary>
     public static void Initialize(Type formType, StartupMode mode, ApplicationSettings settings, string title, bool enableVisualStyles, Action initializeServices)
     {
       ApplicationForm form;
@@ -340,22 +300,12 @@ namespace Cyotek.ApplicationServices.Windows.Forms
     }
 
     public static void InstallNativeSearchDirectory() => Environment.SetEnvironmentVariable("PATH", StartupDirectory + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
-
-    #endregion
   }
 
-  /// <summary>
-  /// A view shown in a TabbedViewHost; the edit commands act on the active one.
-  /// </summary>
+  // A view shown in a TabbedViewHost; the edit commands act on the active one.
   public class ViewBase : UserControl
   {
-    #region Properties
-
     public ViewerType ViewType { get; protected set; } = ViewerType.Tool;
-
-    #endregion
-
-    #region Methods
 
     public virtual void ClearSelection() { }
 
@@ -376,8 +326,6 @@ namespace Cyotek.ApplicationServices.Windows.Forms
       base.OnEnter(e);
       ServiceManager.Current.ViewerManager.ActiveView = this;
     }
-
-    #endregion
   }
 
   public class TabbedViewHost : TabControl
@@ -389,9 +337,6 @@ namespace Cyotek.ApplicationServices.Windows.Forms
 
   public class CommandToolStripStatusLabel : ToolStripStatusLabel { }
 
-  /// <summary>
-  /// Shows a control in a modal dialog with OK and Cancel buttons.
-  /// </summary>
   public static class ContentDialog
   {
     public static DialogResult Show(string title, Control content)
@@ -426,28 +371,16 @@ namespace Cyotek.ApplicationServices.Windows.Forms
     }
   }
 
-  /// <summary>
-  /// Builds menu, toolbar and status bar items bound to commands: a click runs the command and
-  /// its checked state follows the command's.
-  /// </summary>
+  // Builds menu, toolbar and status bar items bound to commands: a click runs the command and its
+  // checked state follows the command's.
   internal class CommandItems : IMenu, IToolbar
   {
-    #region Constructors
-
     public CommandItems(ToolStripItemCollection items)
     {
       this.Buttons = items;
     }
 
-    #endregion
-
-    #region Properties
-
     public ToolStripItemCollection Buttons { get; }
-
-    #endregion
-
-    #region Methods
 
     public void AddButton(ICommand command) => this.Add(new ToolStripButton(), command, b => b.Checked = command.Checked);
 
@@ -505,7 +438,5 @@ namespace Cyotek.ApplicationServices.Windows.Forms
       updateChecked(item);
       this.Buttons.Add(item);
     }
-
-    #endregion
   }
 }

@@ -37,8 +37,6 @@ namespace Cyotek.ApplicationServices
 
   public class ServiceManager
   {
-    #region Properties
-
     public static ServiceManager Current { get; internal set; }
 
     public IApplication Application => this.GetService<IApplication>();
@@ -51,10 +49,6 @@ namespace Cyotek.ApplicationServices
 
     public IViewerManager ViewerManager => this.GetService<IViewerManager>();
 
-    #endregion
-
-    #region Methods
-
     public void AddService<T>(T service)
     {
       this.RemoveService<T>();
@@ -64,8 +58,6 @@ namespace Cyotek.ApplicationServices
     public T GetService<T>() => (T)this.Container.GetService(typeof(T));
 
     public void RemoveService<T>() => this.Container.RemoveService(typeof(T));
-
-    #endregion
   }
 
   public interface IApplication
@@ -132,22 +124,13 @@ namespace Cyotek.ApplicationServices
     void RegisterAssembly(Assembly assembly);
   }
 
-  /// <summary>
-  /// Creates each registered view on first use, by its type name.
-  /// </summary>
   internal class ViewerManager : IViewerManager
   {
-    #region Fields
-
     private readonly List<Assembly> _assemblies = new List<Assembly>();
 
     private readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
 
     private readonly Dictionary<string, ViewBase> _views = new Dictionary<string, ViewBase>();
-
-    #endregion
-
-    #region Properties
 
     public ViewBase ActiveView { get; set; }
 
@@ -164,10 +147,6 @@ namespace Cyotek.ApplicationServices
       }
     }
 
-    #endregion
-
-    #region Methods
-
     public void RegisterAssemblies()
     {
       foreach (Type type in _assemblies.SelectMany(a => a.GetTypes()).Where(t => typeof(ViewBase).IsAssignableFrom(t) && !t.IsAbstract))
@@ -177,19 +156,11 @@ namespace Cyotek.ApplicationServices
     }
 
     public void RegisterAssembly(Assembly assembly) => _assemblies.Add(assembly);
-
-    #endregion
   }
 
   public class MostRecentlyUsed
   {
-    #region Properties
-
     public List<string> Files { get; } = SettingsKey.DefaultSettings.GetString(nameof(MostRecentlyUsed), string.Empty).Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-
-    #endregion
-
-    #region Methods
 
     public void Add(string fileName)
     {
@@ -197,8 +168,6 @@ namespace Cyotek.ApplicationServices
       this.Files.Insert(0, fileName);
       SettingsKey.DefaultSettings.SaveSetting(nameof(MostRecentlyUsed), string.Join("|", this.Files.Take(10)));
     }
-
-    #endregion
   }
 
   public static class PresetManager
@@ -215,18 +184,10 @@ namespace Cyotek.ApplicationServices
     public static string StartupPath => ServicesApplication.StartupDirectory;
   }
 
-  /// <summary>
-  /// Settings read from the default settings store each time, so a reload needs no copy.
-  /// </summary>
+  // Settings read from the default settings store each time, so a reload needs no copy.
   public class ApplicationSettings
   {
-    #region Properties
-
     public string TempPath => this.GetValue(nameof(this.TempPath), string.Empty);
-
-    #endregion
-
-    #region Methods
 
     protected T GetValue<T>(string key, T defaultValue)
     {
@@ -234,19 +195,11 @@ namespace Cyotek.ApplicationServices
 
       return value == null ? defaultValue : (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(value);
     }
-
-    #endregion
   }
 
   public class TempFileCollection : List<string>, IDisposable
   {
-    #region Properties
-
     public string TempPath { get; set; }
-
-    #endregion
-
-    #region Methods
 
     public new void Clear()
     {
@@ -255,8 +208,6 @@ namespace Cyotek.ApplicationServices
     }
 
     public void Dispose() => this.Clear();
-
-    #endregion
   }
 
   public class ExternalTool
@@ -274,15 +225,9 @@ namespace Cyotek.ApplicationServices
 
   public class ExternalToolsCollection : List<ExternalTool>
   {
-    #region Fields
-
     private const string SettingName = "ExternalTools";
 
     private static readonly XmlSerializer _serializer = new XmlSerializer(typeof(ExternalTool[]));
-
-    #endregion
-
-    #region Properties
 
     public IDictionary<string, string> ArgumentVariables { get; set; }
 
@@ -290,19 +235,12 @@ namespace Cyotek.ApplicationServices
 
     public Func<string, string> ProcessCommandLineFunction { get; set; }
 
-    #endregion
-
-    #region Methods
-
     public static void AddDefaultVariables(IDictionary<string, string> fields)
     {
       fields["SettingsDirectory"] = ApplicationEnvironment.CommonSettingsFolder;
       fields["InstallationDirectory"] = ApplicationEnvironment.StartupPath;
     }
 
-    /// <summary>
-    /// Reads the saved tools; returns null when none were ever saved.
-    /// </summary>
     internal static ExternalToolsCollection Load()
     {
       string xml = SettingsKey.DefaultSettings.GetString(SettingName, null);
@@ -338,8 +276,6 @@ namespace Cyotek.ApplicationServices
       _serializer.Serialize(writer, this.ToArray());
       SettingsKey.DefaultSettings.SaveSetting(SettingName, writer.ToString());
     }
-
-    #endregion
   }
 }
 
@@ -366,9 +302,7 @@ namespace Cyotek.ApplicationServices.Commands
     void Execute();
   }
 
-  /// <summary>
-  /// A command that also offers a list of entries, each run by Execute(item).
-  /// </summary>
+  // A command that also offers a list of entries, each run by Execute(item).
   public interface IListCommand : ICommand
   {
     IEnumerable<object> Items { get; }
@@ -389,28 +323,16 @@ namespace Cyotek.ApplicationServices.Commands
 
   internal class CommandManager : ICommandManager
   {
-    #region Fields
-
     private readonly List<Assembly> _assemblies = new List<Assembly>();
 
     private readonly Dictionary<Type, ICommand> _commands = new Dictionary<Type, ICommand>();
 
-    #endregion
-
-    #region Properties
-
     public ICommand this[Type type] => _commands[type];
-
-    #endregion
-
-    #region Methods
 
     public void Add(ICommand command) => _commands[command.GetType()] = command;
 
-    /// <summary>
-    /// Creates every command type of the registered assemblies that has a parameterless
-    /// constructor and is not added yet.
-    /// </summary>
+    // Creates every command type of the registered assemblies that has a parameterless constructor
+    // and is not added yet.
     public void RegisterAssemblies()
     {
       foreach (Type type in _assemblies.Distinct().SelectMany(a => a.GetTypes()))
@@ -423,28 +345,16 @@ namespace Cyotek.ApplicationServices.Commands
     }
 
     public void RegisterAssembly(Assembly assembly) => _assemblies.Add(assembly);
-
-    #endregion
   }
 
   public abstract class Command : ICommand
   {
-    #region Constructors
-
     protected Command(string text)
     {
       this.Text = text;
     }
 
-    #endregion
-
-    #region Events
-
     public event EventHandler Changed;
-
-    #endregion
-
-    #region Properties
 
     public virtual bool Checked => false;
 
@@ -454,15 +364,9 @@ namespace Cyotek.ApplicationServices.Commands
 
     protected static ViewBase ActiveView => ServiceManager.Current.ViewerManager.ActiveView;
 
-    #endregion
-
-    #region Methods
-
     public abstract void Execute();
 
     protected void OnChanged() => this.Changed?.Invoke(this, EventArgs.Empty);
-
-    #endregion
   }
 
   public class ToggleCommand : Command

@@ -9,8 +9,6 @@ using Cyotek.Windows.Forms.IndirectUi.Editors;
 
 namespace Cyotek.ApplicationServices.Windows.Forms.Commands
 {
-  #region File
-
   public class NewFileCommand : Command
   {
     public NewFileCommand() : base("&New") { }
@@ -101,9 +99,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Commands
     public override void Execute() => Form.Close();
   }
 
-  /// <summary>
-  /// A menu item whose entries are made again each time its menu opens.
-  /// </summary>
+  // A menu item whose entries are made again each time its menu opens.
   public abstract class ListToolStripMenuItem : ToolStripMenuItem
   {
     protected abstract void Fill();
@@ -135,10 +131,6 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Commands
       }
     }
   }
-
-  #endregion
-
-  #region Edit
 
   public class EditCutCommand : Command
   {
@@ -189,10 +181,6 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Commands
     public override void Execute() => ActiveView?.RefreshView();
   }
 
-  #endregion
-
-  #region View
-
   public class StatusBarToggleCommand : ToggleCommand
   {
     public StatusBarToggleCommand() : base("&Status Bar", true) { }
@@ -211,9 +199,6 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Commands
     public override void Execute() { }
   }
 
-  /// <summary>
-  /// The stand-in has one theme.
-  /// </summary>
   public class ThemeCommandToolStripMenuItem : ToolStripMenuItem
   {
     public ThemeCommandToolStripMenuItem()
@@ -221,10 +206,6 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Commands
       this.DropDownItems.Add(new ToolStripMenuItem("Default") { Checked = true });
     }
   }
-
-  #endregion
-
-  #region Tools
 
   public class AddinManagerCommand : Command
   {
@@ -243,10 +224,8 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Commands
   {
     public ExternalToolsConfigurationCommand() : base("&External Tools...") { }
 
-    /// <summary>
-    /// Lists the tools beside the selected tool's properties and the variables its initial
-    /// directory and arguments may use; a double-click adds a variable to the arguments.
-    /// </summary>
+    // Lists the tools beside the selected tool's properties and the variables its initial directory
+    // and arguments may use; a double-click adds a variable to the arguments.
     public override void Execute()
     {
       ExternalToolsCollection tools = ServiceManager.Current.GetService<ExternalToolsCollection>();
@@ -295,9 +274,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Commands
   {
     public ToolsOptionsCommand() : base("&Options...") { }
 
-    /// <summary>
-    /// Shows a tab for each settings page; OK saves every setting and reloads the settings.
-    /// </summary>
+    // Shows a tab for each settings page; OK saves every setting and reloads the settings.
     public override void Execute()
     {
       UiSettingGroupPageCollection pages = ServiceManager.Current.GetService<UiSettingGroupPageCollection>();
@@ -336,10 +313,6 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Commands
     }
   }
 
-  #endregion
-
-  #region Help
-
   public class AboutCommand : Command
   {
     public AboutCommand() : base("&About...") { }
@@ -351,6 +324,4 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Commands
   {
     public static void CreateHelpMenu() => ServiceManager.Current.Application.MainMenu.AddMenu("Help", "&Help").AddMenuItem(new AboutCommand());
   }
-
-  #endregion
 }

@@ -17,20 +17,12 @@ namespace Cyotek.Windows.Forms
     Large
   }
 
-  /// <summary>
-  /// A scrolling control that draws a checker grid of two colours, then its image.
-  /// </summary>
+  // A scrolling control that draws a checker grid of two colours, then its image.
   public class ImageBox : ScrollableControl
   {
-    #region Fields
-
     private Image _image;
 
     private bool _updating;
-
-    #endregion
-
-    #region Constructors
 
     public ImageBox()
     {
@@ -38,10 +30,6 @@ namespace Cyotek.Windows.Forms
       this.ResizeRedraw = true;
       this.AutoScroll = true;
     }
-
-    #endregion
-
-    #region Properties
 
     public Color GridColor { get; set; } = Color.Gainsboro;
 
@@ -62,10 +50,6 @@ namespace Cyotek.Windows.Forms
 
     public InterpolationMode InterpolationMode { get; set; } = InterpolationMode.Default;
 
-    #endregion
-
-    #region Methods
-
     public void BeginUpdate() => _updating = true;
 
     public void EndUpdate()
@@ -74,10 +58,8 @@ namespace Cyotek.Windows.Forms
       this.Invalidate();
     }
 
-    /// <summary>
-    /// Draws the grid, then the image at the scroll position; Paint handlers draw over it in
-    /// image coordinates.
-    /// </summary>
+    // Draws the grid, then the image at the scroll position; Paint handlers draw over it in image
+    // coordinates.
     protected override void OnPaint(PaintEventArgs e)
     {
       int cell = this.GridScale == ImageBoxGridScale.None ? 0 : 4 << (int)this.GridScale;
@@ -108,8 +90,6 @@ namespace Cyotek.Windows.Forms
         base.OnPaint(e);
       }
     }
-
-    #endregion
   }
 
   public class ImageComboItem
@@ -147,9 +127,6 @@ namespace Cyotek.Windows.Forms
 
   public class SplitContainer : System.Windows.Forms.SplitContainer
   {
-    /// <summary>
-    /// The panel that may be collapsed.
-    /// </summary>
     public FixedPanel TogglePanel { get; set; }
   }
 

@@ -10,17 +10,13 @@ using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
-/// <summary>
-/// The obfuscator's string table cannot be had: each id is handed back as text.
-/// </summary>
+// The obfuscator's string table cannot be had: each id is handed back as text.
 public static class StringLookup
 {
   public static string eb(int id) => id.ToString();
 }
 
-/// <summary>
-/// Plain stand-in for obfuscated start-up members; it holds no licence or trial logic.
-/// </summary>
+// Plain stand-in for obfuscated start-up members; it holds no licence or trial logic.
 public static class SingleInstance
 {
   public static bool dw() => true;
@@ -32,42 +28,20 @@ namespace Cyotek
 {
   public abstract class SettingsKey
   {
-    #region Properties
-
     public static SettingsKey DefaultSettings { get; set; }
-
-    #endregion
-
-    #region Methods
 
     public abstract string GetString(string key, string defaultValue);
 
-    /// <summary>
-    /// Stores the value as invariant text, so that the type's converter reads it back.
-    /// </summary>
     public abstract void SaveSetting(string key, object value);
-
-    #endregion
   }
 
-  /// <summary>
-  /// Settings kept under HKCU (Mono keeps its registry in files).
-  /// </summary>
   public class RegistrySettingsKey : SettingsKey
   {
-    #region Fields
-
     internal static readonly RegistryKey Key = Registry.CurrentUser.CreateSubKey(@"Software\Cyotek\Settings");
-
-    #endregion
-
-    #region Methods
 
     public override string GetString(string key, string defaultValue) => Key.GetValue(key, defaultValue) as string ?? defaultValue;
 
     public override void SaveSetting(string key, object value) => Key.SetValue(key, TypeDescriptor.GetConverter(value).ConvertToInvariantString(value));
-
-    #endregion
   }
 
   public static class Session
@@ -82,19 +56,10 @@ namespace Cyotek
 
   public static class PluginManager
   {
-    #region Properties
-
     internal static List<string> AssemblyPaths { get; } = new List<string>();
 
     public static List<Assembly> Assemblies { get; } = new List<Assembly>();
 
-    #endregion
-
-    #region Methods
-
-    /// <summary>
-    /// Adds a folder searched for the dependencies of plug-in assemblies.
-    /// </summary>
     public static void AddAssemblyPath(string path)
     {
       if (AssemblyPaths.Count == 0)
@@ -104,13 +69,9 @@ namespace Cyotek
 
       AssemblyPaths.Add(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path));
     }
-
-    #endregion
   }
 
-  /// <summary>
-  /// Creates each public T found in the assemblies of a folder and of the program.
-  /// </summary>
+  // Creates each public T found in the assemblies of a folder and of the program.
   public class PluginManager<T> : Collection<T>
   {
     public void Load(string path)
@@ -162,9 +123,6 @@ namespace Cyotek
 
   public static class StringExtensions
   {
-    /// <summary>
-    /// Replaces each field name enclosed in the delimiters by its value; unknown names stay.
-    /// </summary>
     public static string MailMerge(string value, IDictionary<string, string> fields, string left, string right)
     {
       foreach (KeyValuePair<string, string> field in fields)
@@ -209,13 +167,7 @@ namespace Cyotek.Collections
 
   public class ObservableCollection<T> : Collection<T>
   {
-    #region Events
-
     public event EventHandler<ObservableCollectionChangedEventArgs<T>> CollectionChanged;
-
-    #endregion
-
-    #region Methods
 
     public void AddRange(IEnumerable<T> items)
     {
@@ -244,8 +196,6 @@ namespace Cyotek.Collections
       base.RemoveItem(index);
       this.CollectionChanged?.Invoke(this, new ObservableCollectionChangedEventArgs<T>(ChangeType.ItemRemoved, item));
     }
-
-    #endregion
   }
 }
 
@@ -270,9 +220,6 @@ namespace Cyotek.CLI
 
     public int Run() => this.Main();
 
-    /// <summary>
-    /// Prints the usage held in the program's assembly description.
-    /// </summary>
     protected void WriteHelp() => Console.WriteLine(this.GetType().Assembly.GetCustomAttribute<AssemblyDescriptionAttribute>().Description);
   }
 }

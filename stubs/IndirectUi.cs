@@ -10,9 +10,7 @@ using Cyotek.Windows.Forms.IndirectUi.Editors;
 
 namespace Cyotek.Windows.Forms.IndirectUi
 {
-  /// <summary>
-  /// A named value; by default it is saved to the default settings under its name.
-  /// </summary>
+  // A named value; by default it is saved to the default settings under its name.
   public class UiSetting
   {
     public UiSetting()
@@ -79,10 +77,8 @@ namespace Cyotek.Windows.Forms.IndirectUi
 
 namespace Cyotek.Windows.Forms.IndirectUi.Editors
 {
-  /// <summary>
-  /// Edits a setting's value as text through its type's converter; a value that does not convert
-  /// leaves the setting unchanged.
-  /// </summary>
+  // Edits a setting's value as text through its type's converter; a value that does not convert
+  // leaves the setting unchanged.
   public class UiSettingEditor : UserControl
   {
     public UiSettingEditor()
@@ -171,9 +167,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Settings
     public BackupSettingsGroup() : base(nameof(BackupSettingsGroup), "Backups") { }
   }
 
-  /// <summary>
-  /// The stand-in never checks for updates on the network.
-  /// </summary>
+  // The stand-in never checks for updates on the network.
   public class UpdateCheckSettingsGroup : UiSettingGroup
   {
     public UpdateCheckSettingsGroup() : base(nameof(UpdateCheckSettingsGroup), "Updates") { }

@@ -56,9 +56,6 @@ namespace Cyotek.Spriter.ApplicationServices
     #endregion
   }
 
-  /// <summary>
-  /// The variables offered to external tools, and the fields that fill them.
-  /// </summary>
   public static class TokenHelpers
   {
     #region Constants

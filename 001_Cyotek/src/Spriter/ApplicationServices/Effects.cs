@@ -5,9 +5,6 @@ using Cyotek.Collections;
 
 namespace Cyotek.Spriter.ApplicationServices
 {
-  /// <summary>
-  /// A kind of effect; plug-in assemblies may add their own.
-  /// </summary>
   public interface IEffectDefinition
   {
     string Name { get; }
@@ -22,9 +19,6 @@ namespace Cyotek.Spriter.ApplicationServices
     public static PluginManager<IEffectDefinition> All { get; } = new PluginManager<IEffectDefinition>();
   }
 
-  /// <summary>
-  /// An effect of a project, naming its definition by type.
-  /// </summary>
   public class Effect
   {
     public int Amount { get; set; } = 50;

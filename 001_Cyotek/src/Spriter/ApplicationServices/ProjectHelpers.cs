@@ -18,9 +18,6 @@ namespace Cyotek.Spriter.ApplicationServices
 
     public static void AddImages(SpriterProject project, IEnumerable<string> fileNames) => project.Images.AddRange(fileNames.Select(fileName => new SpriteImage(fileName)));
 
-    /// <summary>
-    /// Tells the user which of the project's image files are missing.
-    /// </summary>
     public static void CheckForErrors(SpriterProject project)
     {
       string[] missing = project.Images.Select(image => image.FileName).Where(fileName => !File.Exists(fileName)).ToArray();

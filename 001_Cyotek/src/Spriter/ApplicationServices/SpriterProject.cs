@@ -73,9 +73,6 @@ namespace Cyotek.Spriter.ApplicationServices
 
     #region Properties
 
-    /// <summary>
-    /// The project's own images, then those of its watched folders.
-    /// </summary>
     public IEnumerable<SpriteImage> AllImages => this.Images.Concat(_folderImages);
 
     public Size CanvasSize { get; private set; }
@@ -288,9 +285,6 @@ namespace Cyotek.Spriter.ApplicationServices
     #endregion
   }
 
-  /// <summary>
-  /// What a project file holds.
-  /// </summary>
   public class ProjectData
   {
     public string Comments;

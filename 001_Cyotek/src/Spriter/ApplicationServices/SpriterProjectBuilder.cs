@@ -7,9 +7,6 @@ using System.Linq;
 
 namespace Cyotek.Spriter.ApplicationServices
 {
-  /// <summary>
-  /// Applies a project's effects and writes its sheet image, CSS and HTML.
-  /// </summary>
   public class SpriterProjectBuilder : IDisposable
   {
     #region Constants
@@ -43,9 +40,6 @@ namespace Cyotek.Spriter.ApplicationServices
       _project.UpdateLayout();
     }
 
-    /// <summary>
-    /// Draws each laid-out image at its location on one sheet.
-    /// </summary>
     public Bitmap CreateSheet()
     {
       Bitmap sheet = new Bitmap(Math.Max(1, _project.CanvasSize.Width), Math.Max(1, _project.CanvasSize.Height));
@@ -63,9 +57,6 @@ namespace Cyotek.Spriter.ApplicationServices
 
     public void Dispose() { }
 
-    /// <summary>
-    /// Writes the sheet, then the CSS and the HTML where the export options name them.
-    /// </summary>
     public void Export()
     {
       this.ExportSprite();

@@ -21,9 +21,6 @@ namespace Cyotek.Spriter.Ui.Commands
     /// </summary>
     protected bool ShowProperties(object value) => value != null && ContentDialog.Show(this.Text, new PropertyGrid { SelectedObject = value, ToolbarVisible = false }) == DialogResult.OK;
 
-    /// <summary>
-    /// Asks for a folder; returns null when the user cancels.
-    /// </summary>
     protected static string SelectFolder()
     {
       using (FolderBrowserDialog dialog = new FolderBrowserDialog())
@@ -105,9 +102,6 @@ namespace Cyotek.Spriter.Ui.Commands
 
   #region Effects
 
-  /// <summary>
-  /// Lists the names of the loaded effect definitions; the command itself adds the first.
-  /// </summary>
   public class AddEffectCommand : SpriterCommand, IListCommand
   {
     public AddEffectCommand() : base("Add &Effect") { }
@@ -164,9 +158,6 @@ namespace Cyotek.Spriter.Ui.Commands
     public override void Execute() => App.ProjectBuilder.ExportSprite();
   }
 
-  /// <summary>
-  /// Edits one of the export templates; OK stores it in the project.
-  /// </summary>
   public abstract class TemplateEditorCommand : SpriterCommand
   {
     private readonly Func<ExportOptions, string> _getTemplate;
@@ -221,9 +212,6 @@ namespace Cyotek.Spriter.Ui.Commands
     public ShowImageNamesCommand() : base("Show Image N&ames") { }
   }
 
-  /// <summary>
-  /// Shows the view registered under the name.
-  /// </summary>
   public abstract class ViewCommand : SpriterCommand
   {
     private readonly string _viewName;
@@ -291,9 +279,6 @@ namespace Cyotek.Spriter.Ui.Commands
 
   #region Tools
 
-  /// <summary>
-  /// Lists the preset files of the user's and the program's preset folders.
-  /// </summary>
   public class ViewOptimizationProfilesCommand : SpriterCommand
   {
     public ViewOptimizationProfilesCommand() : base("Optimization &Profiles...") { }

@@ -193,9 +193,6 @@ namespace Cyotek.Spriter.Ui.Views
     #endregion
   }
 
-  /// <summary>
-  /// The project's image files; its selection is the application's.
-  /// </summary>
   public class FilesListProperties : SpriterView
   {
     private readonly ListView _list = new ListView { Dock = DockStyle.Fill, View = View.List, HideSelection = false };
@@ -297,9 +294,6 @@ namespace Cyotek.Spriter.Ui.Views
     protected override ICollection<Effect> Items => this.Project.Effects;
   }
 
-  /// <summary>
-  /// Text of the project; Copy and Select All act on the text.
-  /// </summary>
   public abstract class TextView : SpriterView
   {
     protected TextView(string text, ViewerType viewType)
