@@ -62,7 +62,7 @@ namespace Tests
 
     /// <summary>
     /// Does the action; the modal window it opens is handed to inspect, then closed with the result.
-    /// Returns the window's text, or null when none opened.
+    /// Returns the window's title, message and controls' text, or null when none opened.
     /// </summary>
     public static string Answer(DialogResult result, Action action, Action<Form> inspect = null)
     {
@@ -76,7 +76,7 @@ namespace Tests
         if (dialog != null)
         {
           timer.Stop();
-          text = dialog.Text + ": " + string.Join(" ", All<Control>(dialog).Select(c => c.Text));
+          text = dialog.Text + ": " + dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(dialog) + string.Join(" ", All<Control>(dialog).Select(c => c.Text));
           inspect?.Invoke(dialog);
           dialog.DialogResult = result;
         }
@@ -103,6 +103,8 @@ namespace Tests
 
       Assert.True(condition());
     }
+
+    public static void Drop(params string[] files) => typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Form, new object[] { new DragEventArgs(new DataObject(DataFormats.FileDrop, files), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
 
     public static string Label(string name) => Form.StatusStrip.Items[name].Text;
 
