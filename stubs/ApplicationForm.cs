@@ -92,7 +92,6 @@ namespace Cyotek.ApplicationServices.Windows.Forms
 
     protected string StatusText
     {
-      get { return _statusLabel.Text; }
       set { _statusLabel.Text = value; }
     }
 
@@ -112,9 +111,12 @@ namespace Cyotek.ApplicationServices.Windows.Forms
 
     IToolbar IToolbarCollection.Add(string name)
     {
-      ToolStrip toolStrip = new ToolStrip { Name = name };
+      ToolStrip toolStrip = new ToolStrip { Name = name, Dock = DockStyle.Top };
+      Control.ControlCollection controls = this.ToolStripContainer.ContentPanel.Controls;
 
-      this.ToolStripContainer.TopToolStripPanel.Controls.Add(toolStrip);
+      // Each toolbar goes below those before it, above the content.
+      controls.Add(toolStrip);
+      controls.SetChildIndex(toolStrip, 1);
 
       return new CommandItems(toolStrip.Items);
     }
@@ -311,11 +313,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms
 
     public virtual void Copy() { }
 
-    public virtual void Cut() { }
-
     public virtual void Delete() { }
-
-    public virtual void Paste() { }
 
     public virtual void RefreshView() { }
 

@@ -136,7 +136,11 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Commands
   {
     public EditCutCommand() : base("Cu&t") { }
 
-    public override void Execute() => ActiveView?.Cut();
+    public override void Execute()
+    {
+      ActiveView?.Copy();
+      ActiveView?.Delete();
+    }
   }
 
   public class EditCopyCommand : Command
@@ -150,7 +154,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Commands
   {
     public EditPasteCommand() : base("&Paste") { }
 
-    public override void Execute() => ActiveView?.Paste();
+    public override void Execute() { }
   }
 
   public class EditDeleteCommand : Command

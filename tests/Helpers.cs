@@ -17,18 +17,13 @@ using Xunit;
 
 namespace Tests
 {
-  /// <summary>
-  /// Starts the programs as a user would, and answers their dialogs.
-  /// </summary>
   internal static class Run
   {
     public static ISpriterApplication App => (ISpriterApplication)ServiceManager.Current.Application;
 
     public static MainForm Form => (MainForm)ServiceManager.Current.Application;
 
-    /// <summary>
-    /// Runs Startup.Main with the arguments and the test inside its message loop, then closes.
-    /// </summary>
+    // Runs Startup.Main with the arguments and the test inside its message loop, then closes.
     public static void Gui(Action test, params string[] args)
     {
       Exception error = null;
@@ -60,10 +55,8 @@ namespace Tests
       }
     }
 
-    /// <summary>
-    /// Does the action; the modal window it opens is handed to inspect, then closed with the result.
-    /// Returns the window's title, message and controls' text, or null when none opened.
-    /// </summary>
+    // Does the action; its modal window goes to inspect, then closes with the result. Returns the
+    // window's title, message and controls' text, or null when none opened.
     public static string Answer(DialogResult result, Action action, Action<Form> inspect = null)
     {
       string text = null;
@@ -76,8 +69,8 @@ namespace Tests
         if (dialog != null)
         {
           timer.Stop();
-          text = dialog.Text + ": " + dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(dialog) + string.Join(" ", All<Control>(dialog).Select(c => c.Text));
           inspect?.Invoke(dialog);
+          text = dialog.Text + ": " + dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(dialog) + string.Join(" ", All<Control>(dialog).Select(c => c.Text));
           dialog.DialogResult = result;
         }
       };
@@ -108,9 +101,6 @@ namespace Tests
 
     public static string Label(string name) => Form.StatusStrip.Items[name].Text;
 
-    /// <summary>
-    /// Runs the command-line client; returns its exit code and what it printed.
-    /// </summary>
     public static (int, string) Cli(params string[] args)
     {
       StringWriter output = new StringWriter();
@@ -128,9 +118,7 @@ namespace Tests
       }
     }
 
-    /// <summary>
-    /// A new folder holding a PNG of one colour for each size given.
-    /// </summary>
+    // A new folder with a square PNG of each size; image i is red i * 10.
     public static string Images(params int[] sizes)
     {
       string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

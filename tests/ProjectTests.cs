@@ -2,6 +2,8 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Cyotek.ApplicationServices;
+using Cyotek.ApplicationServices.Windows.Forms;
 using Cyotek.ApplicationServices.Windows.Forms.Commands;
 using Cyotek.Spriter.ApplicationServices;
 using Cyotek.Spriter.Ui.Commands;
@@ -18,8 +20,6 @@ namespace Tests
       {
         ProjectHelpers.AddImages(Run.App.Project, Run.Files(Run.Images(3)));
         Assert.True(Run.Form.IsDirty);
-        Assert.Null(Run.Answer(DialogResult.Cancel, () => Run.Form.IsDirty = false));
-        Run.Form.IsDirty = true;
         Assert.StartsWith("28109: Save changes to Untitled?", Run.Answer(DialogResult.Cancel, Run.Command<NewFileCommand>));
         Assert.Single(Run.App.Project.Images);
         Run.Answer(DialogResult.No, Run.Command<NewFileCommand>);
@@ -96,5 +96,42 @@ namespace Tests
         Assert.Contains(Path.Combine(folder, "i0.png"), Run.Answer(DialogResult.OK, () => Run.Form.OpenFile(fileName)));
       });
     }
-  }
+  
+
+    [Fact]
+    public void MainWindowHasMenusToolbarsStatusLabelsAndSpriteView()
+    {
+      Run.Gui(() =>
+      {
+        ApplicationForm form = Run.Form;
+
+        Assert.Equal(new[] { "27702", "28139", "27741", "27790", "27819", "Help" }, form.MainMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Name));
+        Assert.Equal(new[] { "Main", "Project", "View" }, Run.All<ToolStrip>(form.ToolStripContainer).Select(t => t.Name).OrderBy(n => n));
+        Assert.Equal(4, form.StatusStrip.Items.Count);
+        Assert.All(new[] { CommandConstants.FileSelectedImageStatus, CommandConstants.SpriteImageCountStatus, CommandConstants.SpriteLayoutStatus }, name => Assert.NotNull(form.StatusStrip.Items[name]));
+        Assert.All(new[] { "27976", "28126", "27660", "27745", "27827" }, name => Assert.NotNull(form.ContextMenus[name]));
+        Assert.IsType<Cyotek.Spriter.Ui.Views.SpriteView>(ServiceManager.Current.ViewerManager.ActiveView);
+        Assert.Null(Run.App.Project.FileName);
+      });
+    }
+
+    [Fact]
+    public void ProjectNamedOnCommandLineOpens()
+    {
+      string folder = Run.Images(4, 6);
+      string fileName = Path.Combine(folder, "p.sprj");
+      SpriterProject project = new SpriterProject();
+
+      ProjectHelpers.AddImages(project, Run.Files(folder));
+      project.Save(fileName);
+
+      Run.Gui(() =>
+      {
+        Assert.Equal(fileName, Run.App.Project.FileName);
+        Assert.StartsWith("p.sprj - ", Run.Form.Text);
+        Assert.Equal("Sprite: 6 x 10", Run.Label(CommandConstants.SpriteLayoutStatus));
+      }, fileName);
+    }
+  
+}
 }

@@ -13,8 +13,8 @@ namespace Cyotek.Spriter.ApplicationServices
   }
 
   /// <summary>
-  /// Reads the command line: a project file, image files or folders, and last the sheet image to
-  /// write. Switches start with a dash; --help, -h and -? ask for the usage.
+  /// Reads a project file, image files or folders, and last the sheet image to write; --help, -h
+  /// and -? ask for the usage.
   /// </summary>
   public class CommandLineProcessor
   {
@@ -85,8 +85,7 @@ namespace Cyotek.Spriter.ApplicationServices
     }
 
     /// <summary>
-    /// Loads the project, adds the images, lays them out and exports; a failure becomes an error.
-    /// Without a project, the CSS is written beside the sheet image.
+    /// Exports the project and the images; without a project, the CSS goes beside the sheet.
     /// </summary>
     public void Process()
     {

@@ -151,8 +151,7 @@ namespace Cyotek.Spriter.ApplicationServices
     #region Methods
 
     /// <summary>
-    /// Adds the prefix as the full name, and the prefix followed by FileName, Extension, Path (the
-    /// folder) and Root; an empty name gives empty values.
+    /// Adds the full name as prefix, and prefix + FileName, Extension, Path (the folder) and Root.
     /// </summary>
     public static void AddFileFields(IDictionary<string, string> fields, string fileName, string prefix)
     {

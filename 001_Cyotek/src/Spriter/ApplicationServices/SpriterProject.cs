@@ -11,8 +11,7 @@ using Cyotek.Collections;
 namespace Cyotek.Spriter.ApplicationServices
 {
   /// <summary>
-  /// A sprite sheet project: its images, the images of its watched folders, effects and export
-  /// options. Images are stacked top to bottom on one sheet; any change lays them out again.
+  /// Images, watched folders, effects and export options; any change lays the images out again.
   /// </summary>
   public class SpriterProject : INotifyPropertyChanged, IDisposable
   {
@@ -157,8 +156,7 @@ namespace Cyotek.Spriter.ApplicationServices
     }
 
     /// <summary>
-    /// Loads each image not loaded yet through the effects, then stacks the images top to bottom.
-    /// An image whose file is missing takes no room.
+    /// Loads the images not loaded yet, then stacks them top to bottom; a missing file takes no room.
     /// </summary>
     public void UpdateLayout()
     {
@@ -202,8 +200,7 @@ namespace Cyotek.Spriter.ApplicationServices
     internal void OnExportedFile(string fileName) => this.ExportedFile?.Invoke(this, new ExportFileEventArgs(fileName));
 
     /// <summary>
-    /// Applies each effect in turn; an effect that throws is reported and the others still run,
-    /// unless nobody handles the report.
+    /// An effect that throws is reported; the others still run unless nobody handles the report.
     /// </summary>
     private Bitmap LoadImage(string fileName)
     {

@@ -97,8 +97,7 @@ namespace Cyotek.Spriter.ApplicationServices
     }
 
     /// <summary>
-    /// A relative name is taken beside the project file, or in the current folder for an untitled
-    /// project.
+    /// A relative name is taken beside the project file, or in the current folder if untitled.
     /// </summary>
     private string Resolve(string fileName) => Path.GetFullPath(string.IsNullOrEmpty(_project.FileName) ? fileName : Path.Combine(Path.GetDirectoryName(_project.FileName), fileName));
 

@@ -13,8 +13,7 @@ using Cyotek.Windows.Forms;
 namespace Cyotek.Spriter.Ui.Views
 {
   /// <summary>
-  /// A view of the current project: it follows the application's document and shows it again
-  /// after each layout. Its edit commands act on the selected images.
+  /// Shows the application's document after each layout; edit commands act on the selected images.
   /// </summary>
   public abstract class SpriterView : ViewBase
   {
@@ -84,8 +83,7 @@ namespace Cyotek.Spriter.Ui.Views
   }
 
   /// <summary>
-  /// The sheet, drawn with the display options; a click selects the image under the mouse
-  /// (Control adds to the selection).
+  /// The sheet with the display options; a click selects an image (Control adds to the selection).
   /// </summary>
   public class SpriteView : SpriterView
   {
@@ -160,8 +158,7 @@ namespace Cyotek.Spriter.Ui.Views
     }
 
     /// <summary>
-    /// Outlines the selected images and the one under the mouse, and writes the numbers and names
-    /// that the Show commands ask for.
+    /// Outlines the selected and the highlighted images and writes the numbers and names asked for.
     /// </summary>
     private void OnImagePaint(object sender, PaintEventArgs e)
     {
