@@ -138,7 +138,7 @@ namespace Cyotek.ApplicationServices
     {
       get
       {
-        if (!_views.TryGetValue(name, out ViewBase view) || view.IsDisposed)
+        if (!_views.TryGetValue(name, out ViewBase view))
         {
           _views[name] = view = (ViewBase)Activator.CreateInstance(_types[name]);
         }
@@ -335,7 +335,7 @@ namespace Cyotek.ApplicationServices.Commands
     // and is not added yet.
     public void RegisterAssemblies()
     {
-      foreach (Type type in _assemblies.Distinct().SelectMany(a => a.GetTypes()))
+      foreach (Type type in _assemblies.SelectMany(a => a.GetTypes()))
       {
         if (typeof(ICommand).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && !_commands.ContainsKey(type))
         {

@@ -179,7 +179,6 @@ namespace Tests
         Assert.True(Run.Form.Visible);
       });
     }
-  
 
     [Fact]
     public void ViewMenuShowsEachViewInItsHostAndTogglesCheck()
@@ -246,6 +245,5 @@ namespace Tests
         Assert.Equal("note", Run.App.Project.Comments);
       });
     }
-  
-}
+  }
 }

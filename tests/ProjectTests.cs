@@ -96,7 +96,6 @@ namespace Tests
         Assert.Contains(Path.Combine(folder, "i0.png"), Run.Answer(DialogResult.OK, () => Run.Form.OpenFile(fileName)));
       });
     }
-  
 
     [Fact]
     public void MainWindowHasMenusToolbarsStatusLabelsAndSpriteView()
@@ -132,6 +131,5 @@ namespace Tests
         Assert.Equal("Sprite: 6 x 10", Run.Label(CommandConstants.SpriteLayoutStatus));
       }, fileName);
     }
-  
-}
+  }
 }

@@ -25,6 +25,7 @@ namespace Cyotek.Spriter.Ui.Views
       this.ViewType = viewType;
       this.ContextMenuStrip = Form.ContextMenus[StringLookup.eb(contextMenu)];
       Form.DocumentChanged += (sender, e) => this.Bind();
+      this.Bind();
     }
 
     #endregion
@@ -56,12 +57,6 @@ namespace Cyotek.Spriter.Ui.Views
     public override void RefreshView() => App.ProjectBuilder.ApplyEffects();
 
     public override void SelectAll() => App.SelectedImages.AddRange(this.Project.AllImages.Except(App.SelectedImages).ToArray());
-
-    protected override void OnLoad(EventArgs e)
-    {
-      base.OnLoad(e);
-      this.Bind();
-    }
 
     protected virtual void UpdateView() { }
 
