@@ -46,13 +46,7 @@ namespace Cyotek.Spriter.Ui.Views
 
     public override void Copy() => Clipboard.SetText(string.Join(Environment.NewLine, App.SelectedImages.Select(image => image.FileName)));
 
-    public override void Delete()
-    {
-      foreach (SpriteImage image in App.SelectedImages.ToArray())
-      {
-        this.Project.Images.Remove(image);
-      }
-    }
+    public override void Delete() => ServiceManager.Current.CommandManager[typeof(RemoveSelectedImageFilesCommand)].Execute();
 
     public override void RefreshView() => App.ProjectBuilder.ApplyEffects();
 
