@@ -14,7 +14,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms
 {
   public class ApplicationForm : Form, IApplication, IToolbarCollection
   {
-    private readonly Dictionary<string, Action<string>> _dropHandlers = new Dictionary<string, Action<string>>();
+    private readonly Dictionary<string, Action<string>> _dropHandlers = new Dictionary<string, Action<string>>(StringComparer.OrdinalIgnoreCase);
 
     private readonly MenuStrip _menuStrip = new MenuStrip();
 

@@ -24,7 +24,7 @@ namespace Tests
     public void ProjectFileIsExportedByItsOptionsOrToTheImageNamed()
     {
       string folder = Run.Images(3, 5);
-      string fileName = Path.Combine(folder, "p.sprj");
+      string fileName = Path.Combine(folder, "p.SPRJ");
       SpriterProject project = new SpriterProject();
 
       ProjectHelpers.AddImages(project, Run.Files(folder));

@@ -115,8 +115,10 @@ namespace Tests
     {
       string temp = Run.Images();
 
+      Registry.CurrentUser.CreateSubKey(@"Software\Cyotek\Settings").DeleteValue("GridSize", false);
       Run.Gui(() => Run.Answer(DialogResult.OK, Run.Command<ToolsOptionsCommand>, d =>
       {
+        Assert.Equal(ImageBoxGridScale.Large, Run.All<ImageBox>(d)[0].GridScale);
         NumericUpDown width = Run.All<NumericUpDown>(d)[0];
         ComboBox scheme = Run.All<GridSchemeUiSettingEditor>(d)[0].Controls.OfType<ImageComboBox>().First();
 

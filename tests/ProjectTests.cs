@@ -53,13 +53,13 @@ namespace Tests
     public void SavedProjectOpensFromRecentFilesAndByDropWithTheSameLayout()
     {
       string folder = Run.Images(3, 7);
-      string fileName = Path.Combine(folder, "p.sprj");
+      string fileName = Path.Combine(folder, "p.SPRJ");
 
       Run.Gui(() =>
       {
         ProjectHelpers.AddImages(Run.App.Project, Run.Files(folder));
         Run.Form.SaveFile(fileName);
-        Assert.Equal("p.sprj - 28109", Run.Form.Text);
+        Assert.Equal("p.SPRJ - 28109", Run.Form.Text);
         Run.Command<NewFileCommand>();
 
         ToolStripMenuItem file = (ToolStripMenuItem)Run.Form.MainMenuStrip.Items["27702"];
@@ -70,7 +70,7 @@ namespace Tests
         Assert.Equal(new[] { 0, 3 }, Run.App.Project.Images.Select(i => i.Location.Y));
 
         Run.Command<NewFileCommand>();
-        Run.Drop(fileName);
+        Assert.Null(Run.Answer(DialogResult.OK, () => Run.Drop(fileName)));
         Assert.Equal("Sprite: 7 x 10", Run.Label(CommandConstants.SpriteLayoutStatus));
         Assert.False(Run.Form.IsDirty);
       });

@@ -36,7 +36,7 @@ namespace Cyotek.Drawing.Design
                 {
                     // If the stored text is not a valid ImageBoxGridScale name, Medium is used and
                     // cached in its place.
-                    if (!EnumExtensions.TryParse(SettingsKey.DefaultSettings.GetString(GridSizeKey, "LargeGridLines"), out result))
+                    if (!EnumExtensions.TryParse(SettingsKey.DefaultSettings.GetString(GridSizeKey, "Large"), out result))
                     {
                         result = ImageBoxGridScale.Medium;
                     }

@@ -57,7 +57,7 @@ namespace Cyotek.Spriter.ApplicationServices
             this.ParameterErrors.Add("Unknown switch: " + arg);
           }
         }
-        else if (Path.GetExtension(arg) == SpriterStrings.Dot + SpriterStrings.Extension)
+        else if (string.Equals(Path.GetExtension(arg), SpriterStrings.Dot + SpriterStrings.Extension, StringComparison.OrdinalIgnoreCase))
         {
           this.ProjectFileName = arg;
         }

@@ -209,10 +209,8 @@ namespace Cyotek.Spriter.Client
       String[] images;
 
       // Dropped project files are filtered out here because they are opened through the file drop
-      // handler registered in OnFormInitialized; only the remaining paths are added as images. The
-      // comparison is case sensitive, so a project file with an upper case extension is treated as
-      // an image.
-      images = this.DroppedFiles.Where(t => Path.GetExtension(t) != SpriterStrings.Dot + SpriterStrings.Extension).ToArray();
+      // handler registered in OnFormInitialized; only the remaining paths are added as images.
+      images = this.DroppedFiles.Where(t => !String.Equals(Path.GetExtension(t), SpriterStrings.Dot + SpriterStrings.Extension, StringComparison.OrdinalIgnoreCase)).ToArray();
 
       ProjectHelpers.AddImages(this.Project, images);
 
