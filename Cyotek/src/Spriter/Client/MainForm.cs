@@ -232,11 +232,11 @@ namespace Cyotek.Spriter.Client
     {
       // Icon keys are added before any view is shown so that trees and lists can look them up by
       // these constants.
-      this.SmallImageList.Images.Add(Constants.ExtendedProjectIcon, Resources.SpareBitmapThree);
-      this.SmallImageList.Images.Add(Constants.EffectIcon, Resources.SpareBitmapFour);
-      this.SmallImageList.Images.Add(Constants.ImageIcon, Resources.SpareBitmapFive);
-      this.SmallImageList.Images.Add(Constants.ResourceImageIcon, Resources.SpareBitmapOne);
-      this.SmallImageList.Images.Add(Constants.SourceImageIcon, Resources.SpareBitmapTwo);
+      this.SmallImageList.Images.Add(Constants.ExtendedProjectIcon, Resources.LogoSmall);
+      this.SmallImageList.Images.Add(Constants.EffectIcon, Resources.EffectIcon);
+      this.SmallImageList.Images.Add(Constants.ImageIcon, Resources.ImageIcon);
+      this.SmallImageList.Images.Add(Constants.ResourceImageIcon, Resources.Logo);
+      this.SmallImageList.Images.Add(Constants.SourceImageIcon, Resources.LogoHeader);
 
       // Effect icons are keyed by the full type name of their definition; definitions without a
       // small image get no entry.
@@ -546,7 +546,7 @@ namespace Cyotek.Spriter.Client
         TokenHelpers.AddFileFields(fields, this.Project.ExportOptions.ImageFileName, Resources.ProjectImageToken);
         TokenHelpers.AddFileFields(fields, this.Project.ExportOptions.HtmlFileName, Resources.ProjectHtmlToken);
 
-        result = StringExtensions.MailMerge(value, fields, Resources.StampLfitDelimiter, Resources.StampRightDelimiter);
+        result = StringExtensions.MailMerge(value, fields, Resources.StampLeftDelimiter, Resources.StampRightDelimiter);
         // Environment variables are expanded after the merge so values substituted into the string
         // can also carry such variables.
         result = Environment.ExpandEnvironmentVariables(result);

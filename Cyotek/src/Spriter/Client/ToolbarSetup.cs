@@ -80,11 +80,9 @@ namespace Cyotek.Spriter.Client
         /// </summary>
         private static void CreateStatusBar(IToolbar toolbar)
         {
-            // The property names do not match the resource keys: StatusIconFirst loads
-            // ImageSizeIcon, Second loads OutputSizeIcon, Third loads NextExportIcon.
-            toolbar.AddLabel("Image Size: {0} x {1}", string.Empty, Resources.StatusIconFirst);
-            toolbar.AddLabel("Sprite Size: {0} x {1}", string.Empty, Resources.StatusIconSecond);
-            toolbar.AddLabel("Next Export: {0}", string.Empty, Resources.StatusIconThird);
+            toolbar.AddLabel("Image Size: {0} x {1}", string.Empty, Resources.ImageSizeIcon);
+            toolbar.AddLabel("Sprite Size: {0} x {1}", string.Empty, Resources.OutputSizeIcon);
+            toolbar.AddLabel("Next Export: {0}", string.Empty, Resources.NextExportIcon);
         }
     }
 }

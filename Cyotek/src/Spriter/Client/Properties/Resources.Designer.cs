@@ -47,56 +47,56 @@ namespace Cyotek.Spriter.Client.Properties {
             }
         }
         
-        internal static System.Drawing.Bitmap StatusIconSecond {
+        internal static System.Drawing.Bitmap OutputSizeIcon {
             get {
                 object obj = Manager.GetObject("OutputSizeIcon", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static System.Drawing.Bitmap SpareBitmapOne {
+        internal static System.Drawing.Bitmap Logo {
             get {
                 object obj = Manager.GetObject("Logo", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static System.Drawing.Bitmap SpareBitmapTwo {
+        internal static System.Drawing.Bitmap LogoHeader {
             get {
                 object obj = Manager.GetObject("LogoHeader", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static System.Drawing.Bitmap SpareBitmapThree {
+        internal static System.Drawing.Bitmap LogoSmall {
             get {
                 object obj = Manager.GetObject("LogoSmall", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static System.Drawing.Bitmap SpareBitmapFour {
+        internal static System.Drawing.Bitmap EffectIcon {
             get {
-                object obj = Manager.GetObject("SpareBitmapFour", resourceCulture);
+                object obj = Manager.GetObject("EffectIcon", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static System.Drawing.Bitmap SpareBitmapFive {
+        internal static System.Drawing.Bitmap ImageIcon {
             get {
-                object obj = Manager.GetObject("SpareBitmapFive", resourceCulture);
+                object obj = Manager.GetObject("ImageIcon", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static System.Drawing.Bitmap StatusIconFirst {
+        internal static System.Drawing.Bitmap ImageSizeIcon {
             get {
                 object obj = Manager.GetObject("ImageSizeIcon", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static System.Drawing.Bitmap StatusIconThird {
+        internal static System.Drawing.Bitmap NextExportIcon {
             get {
                 object obj = Manager.GetObject("NextExportIcon", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -259,9 +259,9 @@ namespace Cyotek.Spriter.Client.Properties {
             }
         }
         
-        internal static string StampLfitDelimiter {
+        internal static string StampLeftDelimiter {
             get {
-                return Manager.GetString("StampLfitDelimiter", resourceCulture);
+                return Manager.GetString("StampLeftDelimiter", resourceCulture);
             }
         }
         
