@@ -44,23 +44,23 @@ namespace Cyotek.Drawing.Design
         {
             _setting = (GridSchemeUiSetting)setting;
 
-            this.comboBoxModern2.PopulateFromEnum(typeof(ImageBoxGridScale));
+            this.gridSizeComboBox.PopulateFromEnum(typeof(ImageBoxGridScale));
 
-            this.comboBoxModern1.BeginUpdate();
+            this.schemeComboBox.BeginUpdate();
 
-            this.comboBoxModern1.Items.Clear();
+            this.schemeComboBox.Items.Clear();
 
             foreach (GridScheme scheme in GridSchemeCollection.Default)
             {
-                this.comboBoxModern1.Items.Add(new ImageComboItem(scheme.Name)
-                                               {
-                                                   Key = scheme.Name
-                                               });
+                this.schemeComboBox.Items.Add(new ImageComboItem(scheme.Name)
+                                              {
+                                                  Key = scheme.Name
+                                              });
             }
-            this.comboBoxModern1.EndUpdate();
+            this.schemeComboBox.EndUpdate();
 
-            this.comboBoxModern1.SelectedItem = this.comboBoxModern1.FindItemByKey(_setting.SchemeName);
-            this.comboBoxModern2.SelectedItem = this.comboBoxModern2.FindItemByTag(_setting.GridSize);
+            this.schemeComboBox.SelectedItem = this.schemeComboBox.FindItemByKey(_setting.SchemeName);
+            this.gridSizeComboBox.SelectedItem = this.gridSizeComboBox.FindItemByTag(_setting.GridSize);
 
             base.Attach(setting);
         }
@@ -83,10 +83,10 @@ namespace Cyotek.Drawing.Design
             {
                 int spacing;
 
-                spacing = this.label1.Left;
-                this.imageBox1.Width = this.ClientSize.Width - (this.comboBoxModern2.Right + (spacing * 4) + spacing);
+                spacing = this.gridSizeLabel.Left;
+                this.previewImageBox.Width = this.ClientSize.Width - (this.gridSizeComboBox.Right + (spacing * 4) + spacing);
 
-                this.imageBox1.Left = this.comboBoxModern2.Right + (spacing * 4);
+                this.previewImageBox.Left = this.gridSizeComboBox.Right + (spacing * 4);
             }
             catch
             {
@@ -96,21 +96,21 @@ namespace Cyotek.Drawing.Design
 
         private void UpdateSetting()
         {
-            if (this.comboBoxModern2.SelectedIndex != -1 && this.comboBoxModern1.SelectedIndex != -1)
+            if (this.gridSizeComboBox.SelectedIndex != -1 && this.schemeComboBox.SelectedIndex != -1)
             {
                 GridScheme scheme;
 
-                scheme = GridSchemeCollection.Default[((ImageComboItem)this.comboBoxModern1.SelectedItem).Key];
+                scheme = GridSchemeCollection.Default[((ImageComboItem)this.schemeComboBox.SelectedItem).Key];
 
-                this.imageBox1.BeginUpdate();
-                this.imageBox1.GridScale = (ImageBoxGridScale)((ImageComboItem)this.comboBoxModern2.SelectedItem).Tag;
-                this.imageBox1.GridColor = scheme.Color1;
-                this.imageBox1.GridColorAlternate = scheme.Color2;
-                this.imageBox1.EndUpdate();
+                this.previewImageBox.BeginUpdate();
+                this.previewImageBox.GridScale = (ImageBoxGridScale)((ImageComboItem)this.gridSizeComboBox.SelectedItem).Tag;
+                this.previewImageBox.GridColor = scheme.Color1;
+                this.previewImageBox.GridColorAlternate = scheme.Color2;
+                this.previewImageBox.EndUpdate();
 
                 if (_setting != null)
                 {
-                    _setting.GridSize = this.imageBox1.GridScale;
+                    _setting.GridSize = this.previewImageBox.GridScale;
                     _setting.SchemeName = scheme.Name;
                 }
             }
