@@ -91,7 +91,7 @@ namespace Cyotek.Spriter.Client
         {
           oldProject.ProjectLoaded -= this.OnProjectLoaded;
           oldProject.ProjectSaved -= this.OnProjectSaved;
-          oldProject.LayoutUpdated -= this.OnProjectUpdated;
+          oldProject.LayoutUpdated -= this.OnLayoutUpdated;
           oldProject.LayoutUpdating -= this.OnLayoutUpdating;
           oldProject.Images.CollectionChanged -= this.OnImagesCollectionUpdated;
           oldProject.Effects.CollectionChanged -= this.OnEffectsCollectionUpdated;
@@ -114,7 +114,7 @@ namespace Cyotek.Spriter.Client
         value.TempPath = this.Settings.TempPath;
         value.ProjectLoaded += this.OnProjectLoaded;
         value.ProjectSaved += this.OnProjectSaved;
-        value.LayoutUpdated += this.OnProjectUpdated;
+        value.LayoutUpdated += this.OnLayoutUpdated;
         value.LayoutUpdating += this.OnLayoutUpdating;
         value.Images.CollectionChanged += this.OnImagesCollectionUpdated;
         value.Effects.CollectionChanged += this.OnEffectsCollectionUpdated;
@@ -502,7 +502,7 @@ namespace Cyotek.Spriter.Client
       configuration.ProcessCommandLineFunction = this.TranslateCommandLine;
     }
 
-    private void OnProjectUpdated(Object sender, EventArgs e)
+    private void OnLayoutUpdated(Object sender, EventArgs e)
     {
       this.UpdateImageCount();
       this.UpdateLayoutStatus();
@@ -658,10 +658,10 @@ namespace Cyotek.Spriter.Client
 
     /// <summary>
     /// Refreshes the caption from the project file name, or the untitled text for a project never
-    /// saved. When value is true the image count and layout size are refreshed too; saving passes
+    /// saved. With refreshStatus the image count and layout size are refreshed too; saving passes
     /// false since the layout is unchanged. A named project is added to the recently used list.
     /// </summary>
-    private void UpdateTitle(Boolean value)
+    private void UpdateTitle(Boolean refreshStatus)
     {
       String sourceFilePath;
 
@@ -676,7 +676,7 @@ namespace Cyotek.Spriter.Client
 
       base.DocumentText = sourceFilePath;
 
-      if (value)
+      if (refreshStatus)
       {
         this.UpdateImageCount();
         this.UpdateLayoutStatus();
