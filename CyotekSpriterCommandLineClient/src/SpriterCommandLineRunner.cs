@@ -52,7 +52,7 @@ namespace Cyotek.Spriter.CommandLineClient
 
     protected override int Main()
     {
-      // NOTE: it might be possible to support portable settings here, but for now we're delibertly using the standard
+      // NOTE: it might be possible to support portable settings here, but for now we're deliberately using the standard
       // registry provider so we don't have to copy registry settings anywhere
       Cyotek.SettingsKey.DefaultSettings = new RegistrySettingsKey();
 
@@ -62,16 +62,12 @@ namespace Cyotek.Spriter.CommandLineClient
 
       if (_app.ParameterErrors.Count == 0)
       {
-        StartupMode mode;
-
         // we're effectively a console application, so everything should be in fixed paths
-        PluginManager.AddAssemblyPath(Cyotek.ApplicationServices.Windows.Forms.ServicesApplication.StartupDirectory);
-        ((Cyotek.PluginManager<IEffectDefinition>)EffectsManager.All).Load(Cyotek.ApplicationServices.Windows.Forms.ServicesApplication.StartupDirectory);
+        PluginManager.AddAssemblyPath(Application.StartupDirectory);
+        EffectsManager.All.Load(Application.StartupDirectory);
 
         // Administrator mode is always used here; no other startup mode is chosen by this runner.
-        mode = StartupMode.Administrator;
-
-        Cyotek.ApplicationServices.Windows.Forms.ServicesApplication.Initialize(mode, new SpriterAppSettings());
+        Application.Initialize(StartupMode.Administrator, new SpriterAppSettings());
       }
 
       // Checked again rather than using else, so errors found while loading arguments skip

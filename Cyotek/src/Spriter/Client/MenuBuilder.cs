@@ -184,7 +184,7 @@ namespace Cyotek.Spriter.Client
       menu = parent.AddMenu(StringLookup.eb(27819), StringLookup.eb(27783));
       menu.AddMenuItem(commands[typeof(AddinManagerCommand)]);
       // No command is passed here; the custom item supplies the external tools entries itself.
-      menu.AddMenuItem((ICommand)null, Keys.None, new ExternalToolCommandToolStripMenuItem());
+      menu.AddMenuItem(null, Keys.None, new ExternalToolCommandToolStripMenuItem());
       menu.AddMenuItem(commands[typeof(ExternalToolsConfigurationCommand)]);
       menu.AddSeparator();
       menu.AddMenuItem(commands[typeof(ViewOptimizationProfilesCommand)]);

@@ -82,12 +82,9 @@ namespace Cyotek.Spriter.Client
         SingleInstance.dy();
       }
 
-      StartupMode startupMode;
-
-      startupMode = StartupMode.SingleInstance;
       // Start-up mode is single instance, and InitializeServices is handed over as the callback
       // that registers services, commands and menus.
-      ServicesApplication.Initialize(typeof(MainForm), startupMode, new SpriterAppSettings(), StringLookup.eb(28109), true, InitializeServices);
+      ServicesApplication.Initialize(typeof(MainForm), StartupMode.SingleInstance, new SpriterAppSettings(), StringLookup.eb(28109), true, InitializeServices);
     }
     #endregion
   }
