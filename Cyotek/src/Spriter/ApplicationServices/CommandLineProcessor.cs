@@ -57,7 +57,7 @@ namespace Cyotek.Spriter.ApplicationServices
             this.ParameterErrors.Add("Unknown switch: " + arg);
           }
         }
-        else if (string.Equals(Path.GetExtension(arg), SpriterStrings.Dot + SpriterStrings.Extension, StringComparison.OrdinalIgnoreCase))
+        else if (ProjectHelpers.IsProjectFile(arg))
         {
           this.ProjectFileName = arg;
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Cyotek.Spriter.Resources;
 
 namespace Cyotek.Spriter.ApplicationServices
 {
@@ -29,6 +30,8 @@ namespace Cyotek.Spriter.ApplicationServices
     }
 
     public static IEnumerable<string> GetImageFiles(string folder) => Directory.GetFiles(folder).Where(fileName => _imageExtensions.Contains(Path.GetExtension(fileName).ToLowerInvariant())).OrderBy(fileName => fileName);
+
+    public static bool IsProjectFile(string fileName) => string.Equals(Path.GetExtension(fileName), SpriterStrings.Dot + SpriterStrings.Extension, StringComparison.OrdinalIgnoreCase);
 
     #endregion
   }

@@ -210,7 +210,7 @@ namespace Cyotek.Spriter.Client
 
       // Dropped project files are filtered out here because they are opened through the file drop
       // handler registered in OnFormInitialized; only the remaining paths are added as images.
-      images = this.DroppedFiles.Where(t => !String.Equals(Path.GetExtension(t), SpriterStrings.Dot + SpriterStrings.Extension, StringComparison.OrdinalIgnoreCase)).ToArray();
+      images = this.DroppedFiles.Where(t => !ProjectHelpers.IsProjectFile(t)).ToArray();
 
       ProjectHelpers.AddImages(this.Project, images);
 
